@@ -294,6 +294,7 @@ namespace Zalbebex.ImpExp.Test
 			this.btWriteSax.TabIndex = 6;
 			this.btWriteSax.Text = "Ecriture XML";
 			this.btWriteSax.UseVisualStyleBackColor = true;
+			this.btWriteSax.Click += new System.EventHandler(this.btWriteSax_Click);
 			// 
 			// fmTest
 			// 
@@ -423,9 +424,9 @@ namespace Zalbebex.ImpExp.Test
 
 			if (this.saiFile.Text.Trim().Length > 0)
 			{
-				APISaxReader sax = new APISaxReader();
-				APISaxReader sub = null;
-				APISaxValidator check = new APISaxValidator();
+				SaxReader sax = new SaxReader();
+				SaxReader sub = null;
+				SaxValidator check = new SaxValidator();
 
 				// The file is read only when validation against the chosen XSD returns true.
 				if (check.ValidateXmlFile(this.saiFile.Text, this.saiXsd.Text, "http://www.sdkvendor.example/XMLSchemaTiers.xsd"))
@@ -471,7 +472,7 @@ namespace Zalbebex.ImpExp.Test
 
 		private void btWriteSax_Click(object sender, EventArgs e)
 		{
-			APISaxWriter sax = new APISaxWriter();
+			SaxWriter sax = new SaxWriter();
 
 			sax.StartDocument("c:\\test.xml", true, true);
 			sax.StartElement("CONTACTS", "http://www.sdkvendor.example");

@@ -24,11 +24,11 @@ namespace Zalbebex.ImpExp.PlugIn
         }
         public override PlugInType Type
         {
-            get { return SDK.PlugInType.Importateur; }
+            get { return SDK.PlugInType.Tiers; }
         }
         public override PlugInMode Mode
         {
-            get { return SDK.PlugInMode.ZALBEBEX; }
+            get { return SDK.PlugInMode.In; }
         }
         #endregion
 

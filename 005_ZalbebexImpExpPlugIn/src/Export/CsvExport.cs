@@ -133,7 +133,7 @@ namespace Zalbebex.ImpExp.PlugIn.Export
         /// </summary>
         public override PlugInType Type
         {
-            get { return PlugInType.iePlugInTypeExport; }
+            get { return PlugInType.Tiers; }
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Zalbebex.ImpExp.PlugIn.Export
         /// </summary>
         public override PlugInMode Mode
         {
-            get { return PlugInMode.iePlugInModeList; }
+            get { return PlugInMode.Out; }
         }
         #endregion
 
