@@ -164,12 +164,12 @@ namespace Zalbebex.ImpExp.PlugIn
 
 		public override PlugInType Type
 		{
-			get{return PlugInType.ptProcess;}
+			get{return PlugInType.Tiers;}
 		}
 
 		public override PlugInMode Mode
 		{
-			get{return PlugInMode.pmFull;}
+			get{return PlugInMode.In;}
 		}
 		#endregion
 

@@ -38,12 +38,12 @@ namespace Zalbebex.ImpExp.PlugIn
 
         public override PlugInType Type
         {
-            get { return PlugInType.pilExport; }
+            get { return PlugInType.Tiers; }
         }
 
         public override PlugInMode Mode
         {
-            get { return PlugInMode.pimOnlyAutomatic; }
+            get { return PlugInMode.Out; }
         }
 
         #region Execution interne du PlugIn
@@ -349,7 +349,7 @@ namespace Zalbebex.ImpExp.PlugIn
                         // and CODE, LIBELLE and NOTE occur both at partner level and inside
                         // MODEREGLEMENTS; the flag tests here are what keep those values in
                         // separate fields.
-                        if (!bInAdresse && !bInInterloc && !bInModeRegs)
+                        if (!bInAdresse && !bInInterloc && !bInModeRegs && !bInRIB)
                         {
                             if (sCurPos == "CODE") sTiers.Code = sr.GetNodeValueAsString();
                             else if (sCurPos == "TYPE") sTiers.Type = sr.GetNodeValueAsString();

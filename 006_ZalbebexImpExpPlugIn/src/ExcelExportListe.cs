@@ -35,11 +35,11 @@ namespace Zalbebex.ImpExp.PlugIn {
         }
 
         public override PlugInType Type {
-            get { return PlugInType.ExportPlugIn; }
+            get { return PlugInType.Listes; }
         }
 
         public override PlugInMode Mode {
-            get { return PlugInMode.SimpleXml; }
+            get { return PlugInMode.OutListe; }
         }
 
         protected override bool DoExecute() {

@@ -39,12 +39,12 @@ namespace Zalbebex.ImpExp.PlugIn
 
         public override PlugInType Type
         {
-            get { return PlugInType.Exporter; }
+            get { return PlugInType.Tiers; }
         }
         
         public override PlugInMode Mode
         {
-            get { return PlugInMode.Synchrone; }
+            get { return PlugInMode.Out; }
         }
 
         #endregion

@@ -92,7 +92,7 @@ namespace Zalbebex.ImpExp.PlugIn
 		{
 			get
 			{
-				return SDK.PlugInType.Import;
+				return SDK.PlugInType.Tiers;
 			}
 		}
 		//-------------------------------------------------------------
@@ -104,7 +104,7 @@ namespace Zalbebex.ImpExp.PlugIn
 		{
 			get
 			{
-				return SDK.PlugInMode.Mono_Instance;
+				return SDK.PlugInMode.In;
 			}
 		}
 		//-------------------------------------------------------------
