@@ -12,7 +12,7 @@ namespace Zalbebex.ImprExt
     {
         protected string titre = "";
         protected bool paysage;
-        private List<Page> pages;
+        protected List<Page> pages;
 
         public ApiImprExt()
         {
@@ -20,11 +20,13 @@ namespace Zalbebex.ImprExt
         }
 
         public ApiImprExt(int number, IConcentrator concent)
+            : base(number, concent)
         {
             pages = new List<Page>();
         }
 
         public ApiImprExt(int i)
+            : base(i)
         {
             pages = new List<Page>();
         }
@@ -368,12 +370,12 @@ namespace Zalbebex.ImprExt
 
         public override PlugInMode Mode
         {
-            get { return PlugInMode.ModeRead; }
+            get { return PlugInMode.Out; }
         }
 
         public override PlugInType Type
         {
-            get { return PlugInType.PlugInTypeRead | PlugInType.PlugInTypeImport; }
+            get { return PlugInType.Edition; }
         }
 
         public override bool CanUsed()
