@@ -148,10 +148,14 @@ namespace Zalbebex.ImpExp.Tests
         }
 
         [Fact]
-        public void HubRefusesBadIndexAndMissingFolder()
+        public void HubSkipsWhatItCannotLoadAndRefusesBadIndex()
         {
             Concentrateur concent = new Concentrateur();
             Assert.False(concent.EnumPlugIn(PlugInType.Tiers, "/absent"));
+            string sDir = Dialogs.NewFolder();
+            File.WriteAllText(Path.Combine(sDir, "pas-une-dll.dll"), "texte");
+            Assert.True(concent.EnumPlugIn(PlugInType.Tiers, sDir));
+            Assert.Equal(0, concent.piCount);
             Assert.Throws<concentrateurException>(() => concent.ExecutePlugIn(0));
         }
 
