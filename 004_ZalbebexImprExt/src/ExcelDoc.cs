@@ -339,7 +339,7 @@ namespace Zalbebex.ImprExt
         {
             SaxWriter writer = new SaxWriter();
             // Un style par forme de cellule, dans l'ordre où elles apparaissent
-            List<string> styles = new List<string>();
+            Dictionary<string, int> styles = new Dictionary<string, int>();
             List<Cellule> modeles = new List<Cellule>();
             foreach (Page Pa in pages)
             {
@@ -348,9 +348,10 @@ namespace Zalbebex.ImprExt
                     for (int j = 1; j <= Pa.Cols; j++)
                     {
                         Cellule ce = Pa.GetCell(i, j);
-                        if (!ce.Merged && !styles.Contains(StyleKey(ce)))
+                        string key = StyleKey(ce);
+                        if (!ce.Merged && !styles.ContainsKey(key))
                         {
-                            styles.Add(StyleKey(ce));
+                            styles.Add(key, modeles.Count);
                             modeles.Add(ce);
                         }
                     }
@@ -393,7 +394,7 @@ namespace Zalbebex.ImprExt
                         writer.AddAttribute("ss:Index", j.ToString());
                         if (ce.Width > 0) writer.AddAttribute("ss:MergeAcross", ce.Width.ToString());
                         if (ce.Height > 0) writer.AddAttribute("ss:MergeDown", ce.Height.ToString());
-                        writer.AddAttribute("ss:StyleID", "s" + styles.IndexOf(StyleKey(ce)));
+                        writer.AddAttribute("ss:StyleID", "s" + styles[StyleKey(ce)]);
                         string txt = "";
                         foreach (Texte t in ce.Textes)
                             if (!IsMarker(t)) txt += t.Txt;
