@@ -189,7 +189,7 @@ namespace Zalbebex.ImpExp.PlugIn
                                 // INTERLOCUTEUR. They decide whether a value such as NOM is routed
                                 // to the partner field or the contact-person field.
                                 if (Qname == "ADRESSE") bInAdresse = true;
-                                if (Qname == "INTERLOCUTEUR") bInInterloc = true;
+                                if (Qname == "INTERLOCUTEUR") { bInInterloc = true; XmlData.ClearInterloc(); }
                             }
                             else if (subRdr.IsEndNode())
                             {

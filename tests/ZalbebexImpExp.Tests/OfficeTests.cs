@@ -100,6 +100,7 @@ namespace Zalbebex.ImpExp.Tests
             Assert.Equal("Dupont & Fils", (string)contacts[0].Attribute("CompanyName"));
             Assert.Equal("12 rue Haute\r\nBât B", (string)contacts[0].Attribute("BusinessAddressStreet"));
             Assert.Equal("0102030405", (string)contacts[0].Attribute("BusinessTelephoneNumber"));
+            Assert.Equal(new[] { "0102030407", "", "", "" }, new[] { "BusinessTelephoneNumber", "BusinessFaxNumber", "MobileTelephoneNumber", "Email1Address" }.Select(a => (string)contacts[1].Attribute(a)));
             Assert.Equal("FOURNISSEUR", (string)contacts[2].Attribute("Categories"));
 
             contacts[0].Attribute("BusinessAddressCity").Value = "Lille";

@@ -57,7 +57,7 @@ namespace Zalbebex.ImpExp.Tests
             Assert.Equal(4, lines.Length);
             Assert.StartsWith("\"Titre\",\"Prénom\",\"Nom\"", lines[0]);
             Assert.Equal("\"M.\",\"Jean\",\"Martin, M. Jean\",\"12 rue Haute\",\"Bât B\",,\"Paris\",\"75001\",\"France\",\"0102030406\",\"0102030405\",\"0601020304\",\"jean.martin@dupont.example\",\"Dupont & Fils\",", lines[1]);
-            Assert.StartsWith("\"Mme\",\"Anne\",\"Durand, Mme Anne\",\"12 rue Haute\"", lines[2]);
+            Assert.Equal("\"Mme\",\"Anne\",\"Durand, Mme Anne\",\"12 rue Haute\",\"Bât B\",,\"Paris\",\"75001\",\"France\",\"\",\"0102030407\",\"\",\"\",\"Dupont & Fils\",", lines[2]);
             Assert.StartsWith("\"M.\",\"Paul\",\"Roux, M. Paul\",\"3 avenue du Port\",\"\",,\"Marseille\"", lines[3]);
         }
 

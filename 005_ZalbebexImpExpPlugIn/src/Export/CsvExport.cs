@@ -264,7 +264,10 @@ namespace Zalbebex.ImpExp.PlugIn.Export
                                 if (nodename == "ADRESSE")
                                     compteOuvert = true;
                                 if (nodename=="INTERLOCUTEUR")
+                                {
                                     interlocOuvert = true;
+                                    infoTiers.ClearInterloc();
+                                }
                             }
                             else if (reader1.IsEndNode())
                             {
