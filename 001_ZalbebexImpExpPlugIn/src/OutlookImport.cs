@@ -232,8 +232,9 @@ namespace Zalbebex.ImpExp.PlugIn
 			try
 			{
 				// The plug-in counts as usable only if the Outlook interop assembly can be
-				// resolved.
-				Assembly myAssembly = Assembly.GetAssembly(typeof(Microsoft.Office.Interop.Outlook.ApplicationClass));
+				// resolved. The type is named in a lambda, compiled only when it is called, so a
+				// missing assembly fails inside this try rather than when CanUsed is compiled.
+				Assembly myAssembly = Assembly.GetAssembly(new Func<Type>(() => typeof(Microsoft.Office.Interop.Outlook.ApplicationClass))());
 			}
 			catch (Exception )
 			{
@@ -301,8 +302,10 @@ namespace Zalbebex.ImpExp.PlugIn
 
 						this.UsedContact.Clear();
 						// Outlook collections are 1-based, so the loop runs from 1 to Count
-						// inclusive. Count is read again on every pass.
-						for(int i=1; i <= _ContactsFolder.Items.Count; i++)
+						// inclusive. Count is read again on every pass, from the folder's Items
+						// fetched once and released after the loop.
+						Microsoft.Office.Interop.Outlook.Items Items = _ContactsFolder.Items;
+						for(int i=1; i <= Items.Count; i++)
 						{
 							// The item references from the previous pass are released before the
 							// next fetch, so only one item is held per pass.
@@ -317,14 +320,14 @@ namespace Zalbebex.ImpExp.PlugIn
 								// A cast that fails means the item is not a contact. It is retried
 								// as a distribution list. An item that is neither is rethrown,
 								// which ends the whole import with a false result.
-								Contact	= (Microsoft.Office.Interop.Outlook.ContactItem)_ContactsFolder.Items[i];
+								Contact	= (Microsoft.Office.Interop.Outlook.ContactItem)Items[i];
 							}
 							catch (Exception)
 							{
 								Contact	= null;
 								try
 								{
-									Group	= (Microsoft.Office.Interop.Outlook.DistListItem)_ContactsFolder.Items[i];
+									Group	= (Microsoft.Office.Interop.Outlook.DistListItem)Items[i];
 								}
 								catch (Exception)
 								{
@@ -346,6 +349,8 @@ namespace Zalbebex.ImpExp.PlugIn
 										this.UsedContact.Add(Contact.EntryID, Contact.EntryID);
 								}
 						}
+						this.NAR(Items);
+						Items = null;
 
 					Writer.EndElement(); //CONTACTS>
 					Writer.EndDocument();
@@ -453,9 +458,10 @@ namespace Zalbebex.ImpExp.PlugIn
 							for(int j=1; j <= FilteredItems.Count; j++)
 							{
 								// Each filtered item is cast to ContactItem. A failed cast throws,
-								// and the import fails.
+								// and the import fails. The item is released once written.
 								Microsoft.Office.Interop.Outlook.ContactItem Interloc =  (Microsoft.Office.Interop.Outlook.ContactItem)FilteredItems[j];
 								this.XML_AddInterlocFromContact(writer, Interloc);
+								this.NAR(Interloc);
 							}
 
 							this.NAR(Items);
@@ -492,7 +498,8 @@ namespace Zalbebex.ImpExp.PlugIn
 			bool Result = false;
 
 			// The match is exact and case-sensitive. A card holding several categories, e.g.
-			// "CLIENT, FOURNISSEUR", is not kept.
+			// "CLIENT, FOURNISSEUR", is not kept, nor one with no category (null).
+			if (p == null) return Result;
 			Result  = p.Equals("ARCHITECTE");
 			Result |= p.Equals("CLIENT");
 			Result |= p.Equals("FOURNISSEUR");

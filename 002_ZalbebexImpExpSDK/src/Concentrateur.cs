@@ -55,7 +55,13 @@ namespace Zalbebex.ImpExp.Concent
                 foreach (Type tPlugIn in lstTypes)
                 {
                     if (tPlugIn.IsAbstract || !tPlugIn.IsSubclassOf(typeof(CustomPlugIn))) continue;
-                    CustomPlugIn oPlugIn = (CustomPlugIn)Activator.CreateInstance(tPlugIn, _XmlVersion, this);
+                    CustomPlugIn oPlugIn;
+                    // Un plugIn dont les types (interop Office absente) ne se chargent pas est ignoré
+                    try
+                    {
+                        oPlugIn = (CustomPlugIn)Activator.CreateInstance(tPlugIn, _XmlVersion, this);
+                    }
+                    catch (TypeLoadException) { continue; }
                     if (oPlugIn.Type == PlugInType && oPlugIn.CanUsed())
                     {
                         oPlugIn.OnGetDataToProcess += new EventDataProcess(GetDataToProcess);

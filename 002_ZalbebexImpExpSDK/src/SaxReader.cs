@@ -240,18 +240,15 @@ namespace Zalbebex.ImpExp.SDK
         public virtual decimal GetNodeValueAsNumber()
         {
             decimal sReturn = 0;
-            float sTempFloat = 0;
 
             if (_SaxReader != null)
             {
                 if (IsValue())
                 {
-                    // Reading through float keeps about 7 significant digits. "123456789" becomes
-                    // float 123456792, and then decimal 123456800. "INF" and "NaN" parse as float,
-                    // but the cast to decimal throws OverflowException. Like the other
-                    // ReadContentAs calls, this moves the reader past the text.
-                    sTempFloat = _SaxReader.ReadContentAsFloat();
-                    sReturn = (decimal)sTempFloat;
+                    // The text is read as xs:decimal, so every digit is kept: "123456789.12"
+                    // gives 123456789.12. Like the other ReadContentAs calls, this moves the
+                    // reader past the text.
+                    sReturn = _SaxReader.ReadContentAsDecimal();
                 }
                 else
                 {

@@ -49,12 +49,17 @@ namespace Zalbebex.ImpExp.SDK
 
                     // Reading stops after the node on which the first problem is reported. Several
                     // messages raised on that node overwrite each other.
-                    do
+                    try
                     {
-                    } while (_xmlReader.Read() && !_bError);
-                    // If Read throws, Close is skipped here. ClearReader closes that reader on the
-                    // next call.
-                    _xmlReader.Close();
+                        do
+                        {
+                        } while (_xmlReader.Read() && !_bError);
+                    }
+                    finally
+                    {
+                        // The reader is closed even when Read throws on XML that is not well-formed.
+                        _xmlReader.Close();
+                    }
 
                 }
                 else

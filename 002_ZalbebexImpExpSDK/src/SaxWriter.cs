@@ -31,12 +31,19 @@ namespace Zalbebex.ImpExp.SDK
             {
                 // WriteEndDocument closes every element still open, so callers may leave the last
                 // EndElement calls out.
-                _SaxWriter.WriteEndDocument();
-                FlushData();
-                _SaxWriter.Close();
-                // Clearing the field makes later calls throw, until StartDocument opens a new
-                // file.
-                _SaxWriter = null;
+                try
+                {
+                    _SaxWriter.WriteEndDocument();
+                    FlushData();
+                }
+                finally
+                {
+                    // The file is closed even when WriteEndDocument throws, e.g. with no root
+                    // element. Clearing the field makes later calls throw, until StartDocument
+                    // opens a new file.
+                    _SaxWriter.Close();
+                    _SaxWriter = null;
+                }
             }
             else
                 throw new Exception("L'appel à StartDocument() n'a pas été réalisé :");

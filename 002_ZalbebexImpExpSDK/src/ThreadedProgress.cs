@@ -30,10 +30,11 @@ namespace Zalbebex.ImpExp.SDK
         }
         ~ThreadedProgress()
         {
-            //on vérifie si la fenêtre précédente est ouverte
-            if (_fmProgress != null)
+            //on vérifie si la fenêtre précédente est ouverte ; le finaliseur ne tourne pas sur le
+            //thread de la fenêtre, la fermeture lui est donc confiée
+            if (_fmProgress != null && _fmProgress.IsHandleCreated)
             {
-                _fmProgress.Close();
+                _fmProgress.BeginInvoke(new MethodInvoker(_fmProgress.Close));
             }
         }
         #endregion

@@ -264,13 +264,14 @@ namespace Zalbebex.ImprExt
                             if (ctl.Type == Control.ControlType.Line && ctl.W == 0)
                             {
                                 // A vertical line (W 0) is clipped to its block. With Y 80, H 50
-                                // and MinHeight 100, it becomes Y 100, H 30.
+                                // and MinHeight 100, it becomes Y 100, H 30. As for text, the
+                                // bottom is clipped only when MaxHeight is set.
                                 if (ctl.Y < bloc.MinHeight)
                                 {
                                     ctl.H = (ctl.Y + ctl.H) - bloc.MinHeight;
                                     ctl.Y = bloc.MinHeight;
                                 }
-                                if ((ctl.Y + ctl.H) > bloc.MaxHeight)
+                                if (bloc.MaxHeight > 0 && (ctl.Y + ctl.H) > bloc.MaxHeight)
                                 {
                                     ctl.H = bloc.MaxHeight - ctl.Y;
                                 }
@@ -279,8 +280,9 @@ namespace Zalbebex.ImprExt
                             {
                                 // A shape that overruns both the top and the bottom of its block
                                 // is moved to Y -1. It is replaced in the block by its left and
-                                // right edges as vertical lines the full block height.
-                                if (ctl.Y < bloc.MinHeight && (ctl.Y + ctl.H) > bloc.MaxHeight)
+                                // right edges as vertical lines the full block height. A block
+                                // whose MaxHeight stayed 0 has no bottom to overrun.
+                                if (ctl.Y < bloc.MinHeight && bloc.MaxHeight > 0 && (ctl.Y + ctl.H) > bloc.MaxHeight)
                                 {
                                     ctl.Y = -1;
                                     shapeHautBasAlterne.Add(new Control(ctl.X, bloc.MinHeight, 0, bloc.MaxHeight - bloc.MinHeight, ctl.Weight, ctl.Foreground));
@@ -303,7 +305,7 @@ namespace Zalbebex.ImprExt
                                     }
                                     // A shape that runs past the bottom keeps its top edge as a
                                     // horizontal line, plus side lines from Y down to MaxHeight.
-                                    if ((ctl.Y + ctl.H) > bloc.MaxHeight)
+                                    if (bloc.MaxHeight > 0 && (ctl.Y + ctl.H) > bloc.MaxHeight)
                                     {
                                         ctl.H = 0;
                                         ctl.Type = Control.ControlType.Line;

@@ -51,9 +51,10 @@ namespace Zalbebex.ImprExt
             bool canused = false;
             // Word is only offered when the registry's current Word.Application progid ends in a
             // version of 11 or more, the first whose Word reads this XML format.
-            if (Registry.ClassesRoot.OpenSubKey("Word.Application") != null)
+            // The key is only read, and Word is not offered when it has no CurVer.
+            if (Registry.ClassesRoot.OpenSubKey("Word.Application\\CurVer") != null)
             {
-                RegistryKey HKClasse = Registry.ClassesRoot.OpenSubKey("Word.Application", true).OpenSubKey("CurVer", true);
+                RegistryKey HKClasse = Registry.ClassesRoot.OpenSubKey("Word.Application").OpenSubKey("CurVer");
                 string Ligne = HKClasse.GetValue("").ToString();
                 // The value is read as "Word.Application.N"; for example "Word.Application.11"
                 // splits into three parts and passes with N = 11.
@@ -72,9 +73,9 @@ namespace Zalbebex.ImprExt
             SaxWriter writer;
             ThreadedProgress progressStatus = new ThreadedProgress();
 
-            // The check ignores case, so "Report.Xml" keeps its name while "Report" becomes
-            // "Report.xml".
-            if (!filename.ToUpper().Contains(".XML"))
+            // The check ignores case, so "Report.Xml" keeps its name while "Report" and
+            // "a.xml.bak" get ".xml" added.
+            if (!filename.ToUpper().EndsWith(".XML"))
                 filename += ".xml";
 
             writer = new SaxWriter();
@@ -313,6 +314,9 @@ namespace Zalbebex.ImprExt
                             if (CFT.Textes.Count > 0)
                             {
                                 bool bulletMode = false;
+                                // A paragraph takes one set of properties, before its runs: those
+                                // of its first printed text.
+                                bool pPrDone = false;
                                 writer.StartElement("w:p");
                                 foreach (Texte txt in CFT.Textes)
                                 {
@@ -328,46 +332,44 @@ namespace Zalbebex.ImprExt
                                     }
                                     else
                                     {
-                                        writer.StartElement("w:pPr");
-                                        if (!bulletMode)
+                                        if (!pPrDone)
                                         {
-                                            writer.StartElement("w:ind");
-                                            // Indent is multiplied by 20 to give twips, so an
-                                            // indent of 10 points becomes 200.
-                                            writer.AddAttribute("w:left", (txt.Indent * 20).ToString());
+                                            pPrDone = true;
+                                            writer.StartElement("w:pPr");
+                                            if (!bulletMode)
+                                            {
+                                                writer.StartElement("w:ind");
+                                                // Indent is multiplied by 20 to give twips, so an
+                                                // indent of 10 points becomes 200.
+                                                writer.AddAttribute("w:left", (txt.Indent * 20).ToString());
+                                                writer.EndElement();
+                                            }
+                                            writer.StartElement("w:jc");
+                                            switch (txt.Alignment)
+                                            {
+                                                case HorizontalAlignment.Center:
+                                                    writer.AddAttribute("w:val", "center");
+                                                    break;
+                                                case HorizontalAlignment.Left:
+                                                    writer.AddAttribute("w:val", "left");
+                                                    break;
+                                                case HorizontalAlignment.Right:
+                                                    writer.AddAttribute("w:val", "right");
+                                                    break;
+                                            }
+                                            writer.EndElement();
+                                            if (bulletMode)
+                                            {
+                                                writer.StartElement("w:listPr");
+                                                writer.StartElement("w:ilfo");
+                                                writer.AddAttribute("w:val", "1");
+                                                writer.EndElement();
+                                                writer.EndElement();
+                                            }
                                             writer.EndElement();
                                         }
-                                        writer.StartElement("w:jc");
-                                        switch (txt.Alignment)
-                                        {
-                                            case HorizontalAlignment.Center:
-                                                writer.AddAttribute("w:val", "center");
-                                                break;
-                                            case HorizontalAlignment.Left:
-                                                writer.AddAttribute("w:val", "left");
-                                                break;
-                                            case HorizontalAlignment.Right:
-                                                writer.AddAttribute("w:val", "right");
-                                                break;
-                                        }
-                                        writer.EndElement();
-                                        if (bulletMode)
-                                        {
-                                            writer.StartElement("w:listPr");
-                                            writer.StartElement("w:ilfo");
-                                            writer.AddAttribute("w:val", "1");
-                                            writer.EndElement();
-                                            writer.EndElement();
-                                        }
-                                        writer.EndElement();
 
                                         writer.StartElement("w:r");
-                                        // gestion \n
-                                        if (txt.NewLine == true)
-                                        {
-                                            writer.StartElement("w:br");
-                                            writer.EndElement();
-                                        }
                                         writer.StartElement("w:rPr");
                                         writer.StartElement("w:rFonts");
                                         writer.AddAttribute("w:ascii", txt.FontName);
@@ -400,6 +402,12 @@ namespace Zalbebex.ImprExt
                                         writer.AddAttribute("w:val", ColorTranslator.ToHtml(txt.cColor));
                                         writer.EndElement();
                                         writer.EndElement();
+                                        // gestion \n, après les propriétés du run
+                                        if (txt.NewLine == true)
+                                        {
+                                            writer.StartElement("w:br");
+                                            writer.EndElement();
+                                        }
 
                                         writer.StartElement("w:t");
 

@@ -98,14 +98,15 @@ namespace Zalbebex.ImpExp.PlugIn
 
         /// <summary>
         /// Reports the plug-in usable only when the Excel interop assembly can be resolved; it does
-        /// not check that Excel itself starts.
+        /// not check that Excel itself starts. The type is named in a lambda, compiled only when it
+        /// is called, so a missing assembly fails inside the try.
         /// </summary>
         public override bool CanUsed()
         {
             bool bRet = true;
             try
             {
-                Assembly.GetAssembly(typeof(ApplicationClass));
+                Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
             }
             catch (Exception)
             {
@@ -316,7 +317,8 @@ namespace Zalbebex.ImpExp.PlugIn
                             // The RIB row is written on every RIB close regardless of Send, using
                             // whatever partner fields have been read so far; a RIB that precedes
                             // ADRESSE still sees the previous partner's address fields only if
-                            // Clear does not reset them.
+                            // Clear does not reset them. Send is left as it is, so a partner with
+                            // only a RIB still gets its row when TIERS closes.
                             bInRIB = false;
                             // Envoyer le RIB du tiers dans ce cas
                             Excel_CreateLigneRIB(_WSheetRIB, ++numLigRIB, sTiers);
@@ -423,9 +425,8 @@ namespace Zalbebex.ImpExp.PlugIn
                 Excel_FormaterLignes(_WSheetModeReg, numLigTitreCol, numLigFirstModeReg, numLigModeReg, _nbMaxColonnesModeReg);
 
                 // The workbook is left open and unsaved in a visible Excel; only the interop
-                // references are released, so the user decides whether to save.
+                // references are released, in finally, so the user decides whether to save.
                 _ExcelApp.Visible = true;
-                Excel_ReleaseApplication();
             }
             catch (Exception e)
             {
@@ -434,6 +435,8 @@ namespace Zalbebex.ImpExp.PlugIn
             }
             finally
             {
+                // Excel is released on failure too, so a hidden Excel is not left running.
+                Excel_ReleaseApplication();
                 // sr is assigned just before Load, so this only fails if constructing SaxReader
                 // itself throws.
                 sr.Close();
@@ -616,7 +619,6 @@ namespace Zalbebex.ImpExp.PlugIn
             SetExcelCellule(NumLig, ++nbcol, ATiers.GestionIBAN.ToString(), ASheet);
             SetExcelCellule(NumLig, ++nbcol, ATiers.PaysIBAN, ASheet);
             SetExcelCellule(NumLig, ++nbcol, ATiers.CleIBAN, ASheet);
-            ATiers.Send = true;
         }
 
         private void Excel_CreateLigneModeReg(Worksheet ASheet, int NumLig, ModeRegData AModeReg)

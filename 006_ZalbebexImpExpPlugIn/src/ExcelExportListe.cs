@@ -106,8 +106,9 @@ namespace Zalbebex.ImpExp.PlugIn {
 
             try {
                 // Resolving the interop type is used as the availability test; a failure is
-                // reported as "not usable" instead of an error.
-                Assembly aExcel = Assembly.GetAssembly(typeof(ApplicationClass));
+                // reported as "not usable" instead of an error. The type is named in a lambda,
+                // compiled only when it is called, so a missing assembly fails inside this try.
+                Assembly aExcel = Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
             }
             catch (Exception) {
                 bReturn = false;
@@ -295,22 +296,23 @@ namespace Zalbebex.ImpExp.PlugIn {
                 Excel_FormaterTitle(_WSheet, numLigTitle, lstColonnes);
                 _fmProgress.DoStep();
                 // The arguments map positionally to NumLigTitleCol = header row, NumLigFirst =
-                // first data row, NumLigLast = final indexRow. The bordered and font-formatted
-                // block runs from the header row down to that last value.
-                Excel_FormaterLignes(_WSheet, ligFirst, ligLast, indexRow, lstColonnes);
+                // first data row, NumLigLast = the last row written, one above indexRow. The
+                // bordered and font-formatted block runs from the header row down to that row.
+                Excel_FormaterLignes(_WSheet, ligFirst, ligLast, indexRow - 1, lstColonnes);
                 _fmProgress.DoStep();
 
-                // Excel is made visible before its references are released, so the workbook stays
-                // open for the user. Releasing the wrappers does not close Excel.
+                // Excel is made visible before its references are released in finally, so the
+                // workbook stays open for the user. Releasing the wrappers does not close Excel.
                 _ExcelApp.Visible = true;
-                Excel_ReleaseApplication();
             }
             catch (Exception ex) {
                 _LastException = ex;
                 bReturn = false;
             }
             finally {
-                // Closing the reader in finally also runs after a parse or Excel error.
+                // Releasing Excel and closing the reader in finally also runs after a parse or
+                // Excel error, so a hidden Excel is not left running.
+                Excel_ReleaseApplication();
                 Sax.Close();
                 Sax = null;
 
@@ -337,8 +339,8 @@ namespace Zalbebex.ImpExp.PlugIn {
             rg.Borders[XlBordersIndex.xlInsideHorizontal].LineStyle = XlLineStyle.xlContinuous;
             rg.Borders[XlBordersIndex.xlInsideHorizontal].Weight = XlBorderWeight.xlMedium;
             rg.Borders[XlBordersIndex.xlInsideHorizontal].ColorIndex = XlColorIndex.xlColorIndexAutomatic;
-            rg.Borders[XlBordersIndex.xlDiagonalDown].LineStyle = XlLineStyle.xlContinuous;
-            rg.Borders[XlBordersIndex.xlDiagonalUp].LineStyle = XlLineStyle.xlContinuous;
+            rg.Borders[XlBordersIndex.xlDiagonalDown].LineStyle = XlLineStyle.xlLineStyleNone;
+            rg.Borders[XlBordersIndex.xlDiagonalUp].LineStyle = XlLineStyle.xlLineStyleNone;
 
             //- filtre
             ASheet.EnableAutoFilter = true;
@@ -359,9 +361,10 @@ namespace Zalbebex.ImpExp.PlugIn {
             //- formate les entetes de colonnes
             rg = ASheet.get_Range(ASheet.Cells[NumLigTitleCol, 1], ASheet.Cells[NumLigTitleCol, lstColonnes.Count]);
             rg.Font.Bold = true;
-            // This runs after the per-column loop, so headers end up 2 points above the column
-            // font set there, e.g. 10 → 12. Swapping the two blocks would lose the increase.
-            rg.Font.Size = Convert.ToSingle(rg.Font.Size) + 2;
+            // Each header ends up 2 points above its own column's font, e.g. 10 → 12, also when
+            // the columns' sizes differ.
+            for (int i = 0; i < lstColonnes.Count; i++)
+                ((Microsoft.Office.Interop.Excel.Range)ASheet.Cells[NumLigTitleCol, i + 1]).Font.Size = ((ColonneData)lstColonnes[i]).FontSize + 2;
 
             //- par défaut on ajuste la taille des colonnes
             ASheet.Columns.AutoFit();

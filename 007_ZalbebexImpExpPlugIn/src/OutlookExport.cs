@@ -111,11 +111,12 @@ namespace Zalbebex.ImpExp.PlugIn
             bool bCanUsed = true;  
 
             // Resolving the interop type fails when the assembly cannot be loaded. In that case
-            // the plug-in reports itself as unusable instead of throwing.
+            // the plug-in reports itself as unusable instead of throwing. The type is named in a
+            // lambda, compiled only when it is called, so that failure happens inside the try.
             try
             {
                 // on cherche l'entrée de son objet
-                Assembly OutlookObj = Assembly.GetAssembly(typeof(ApplicationClass));
+                Assembly OutlookObj = Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
             }
             catch (System.Exception)
             {
@@ -274,18 +275,20 @@ namespace Zalbebex.ImpExp.PlugIn
                 }
 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                // Any failure while connecting, reading or writing makes the export report false.
-                // Contacts already saved stay in Outlook.
+                // Any failure while connecting, reading or writing makes the export report false;
+                // its cause is kept for the host. Contacts already saved stay in Outlook.
+                this._LastException = ex;
                 bConnexion = false;
             }
             finally
             {
-                // Runs on every path, so the reader is closed and the Outlook connection released
-                // even after an error.
+                // Runs on every path, so the reader is closed, the converter disposed and the
+                // Outlook connection released even after an error.
                 if (fileReader != null) fileReader.Close();
                 fileReader = null;
+                rTxtConv.Dispose();
                 StopOleConnexion();
             }
 
@@ -494,10 +497,12 @@ namespace Zalbebex.ImpExp.PlugIn
             string sFormatedTel = "";
 
             // A temporary contact is used only to let Outlook apply its own phone formatting. It
-            // is never saved or closed.
+            // is never saved: it is closed without saving and released.
             ContactItem refContact = (ContactItem)_OutlookApp.CreateItem(OlItemType.olContactItem);
             refContact.BusinessTelephoneNumber = sTel;
             sFormatedTel = refContact.BusinessTelephoneNumber;
+            refContact.Close(OlInspectorClose.olDiscard);
+            NAR(refContact);
             refContact = null;
 
             return sFormatedTel;

@@ -173,8 +173,9 @@ namespace Zalbebex.ImpExp.PlugIn
 			try
 			{
                 // Loading the Outlook interop type throws when the interop assembly is missing,
-                // and that case makes the plug-in unavailable.
-                Assembly.GetAssembly(typeof(Microsoft.Office.Interop.Outlook.ApplicationClass));
+                // and that case makes the plug-in unavailable. The type is named in a lambda,
+                // compiled only when it is called, so the failure happens inside this try.
+                Assembly.GetAssembly(new Func<Type>(() => typeof(Microsoft.Office.Interop.Outlook.ApplicationClass))());
 			}
 			catch (Exception)
 			{
@@ -386,9 +387,10 @@ namespace Zalbebex.ImpExp.PlugIn
 					{
 						Microsoft.Office.Interop.Outlook.ContactItem _Contact = (Microsoft.Office.Interop.Outlook.ContactItem)_SubContacts[i];
 						XML_AddAdresseFromContact(writer, _Contact);
+						NAR(_Contact);
 					}
 					// The Items collection and the restricted result are COM objects and are
-					// released explicitly. Each _Contact taken from the loop is not released here.
+					// released explicitly, as is each _Contact taken from the loop.
 					NAR(items);
 					items = null;
 					NAR(_SubContacts);

@@ -8,8 +8,8 @@
 //     </CONTACT>
 //     <DISTLIST EntryID="2" />
 //   </CONTACTS>
-// A CONTACT's attributes are ContactItem's text properties, by name. No explorer window is ever
-// open, so ActiveExplorer() is null.
+// A CONTACT's attributes are ContactItem's text properties, by name; Categories is null when the
+// contact has none, as in Outlook. No explorer window is ever open, so ActiveExplorer() is null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -143,7 +143,7 @@ namespace Microsoft.Office.Interop.Outlook
         internal ContactItem(MAPIFolder folder) { _Folder = folder; }
 
         public string EntryID { get; internal set; } = "";
-        public string Categories { get; set; } = "";
+        public string Categories { get; set; }
         public string CompanyName { get; set; } = "";
         public string Title { get; set; } = "";
         public string FirstName { get; set; } = "";

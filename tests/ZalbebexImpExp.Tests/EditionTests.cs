@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Microsoft.Win32;
 using Xunit;
 using Zalbebex.ImprExt;
 using Zalbebex.Stubs;
@@ -62,6 +63,9 @@ namespace Zalbebex.ImpExp.Tests
             Assert.Equal(new[] { "Un ", "deux", "Trois" }, runs.Select(r => r.Element(W + "t").Value));
             Assert.Single(runs[1].Descendants(W + "u"));
             Assert.Single(runs[2].Elements(W + "br"));
+            // a paragraph has one set of properties, before its runs; a run's properties come first
+            Assert.All(doc.Descendants(W + "p"), p => Assert.DoesNotContain(p.Elements().Skip(1), e => e.Name == W + "pPr"));
+            Assert.Equal(W + "rPr", runs[2].Elements().First().Name);
 
             Assert.Equal(new[] { "left" }, tables[1].Descendants(W + "tcBorders").Elements().Select(e => e.Name.LocalName));
         }
@@ -114,6 +118,18 @@ namespace Zalbebex.ImpExp.Tests
         }
 
         [Fact]
+        public void WordIsNotOfferedWithoutItsCurrentVersion()
+        {
+            Registry.ClassesRoot.OpenSubKey("Word.Application", true).DeleteSubKey("CurVer");
+            try
+            {
+                using (Window w = new Window())
+                    Assert.Equal(new[] { "XML ZALBEBEX", "Microsoft Excel" }, w.List(2).Items.Cast<string>());
+            }
+            finally { RegisterOffice.Main(); }
+        }
+
+        [Fact]
         public void EditionsEndInTheirErrorWithoutALayout()
         {
             foreach (string sPlugIn in new[] { "Microsoft Word", "Microsoft Excel" })
@@ -130,14 +146,18 @@ namespace Zalbebex.ImpExp.Tests
             File.WriteAllText(sLayout, "<Edition Titre=\"T\" Mode_Paysage=\"0\"><Page>" +
                 "<Bloc Y=\"0\"><Control Type=\"SHAPE\" X=\"0\" Y=\"100\" W=\"560\" H=\"600\" LargStylo=\"1\" FgColor=\"0\" BgColor=\"0\" /></Bloc>" +
                 "<Bloc Y=\"500\"><Control Type=\"LINE\" X=\"0\" Y=\"400\" W=\"0\" H=\"300\" LargStylo=\"1\" FgColor=\"0\" /></Bloc>" +
-                "<Bloc Y=\"200\"><Control Type=\"LABEL\" X=\"0\" Y=\"300\" W=\"280\" H=\"260\" Texte=\"B\" FontBold=\"0\" FontUnderline=\"0\" FgColor=\"0\" BgColor=\"0\" FontName=\"Arial\" FontSize=\"10\" Cadrage=\"0\" Format=\"\" /></Bloc>" +
+                "<Bloc Y=\"200\"><Control Type=\"LABEL\" X=\"0\" Y=\"300\" W=\"280\" H=\"260\" Texte=\"B\" FontBold=\"0\" FontUnderline=\"0\" FgColor=\"0\" BgColor=\"0\" FontName=\"Arial\" FontSize=\"10\" Cadrage=\"0\" Format=\"\" />" +
+                "<Control Type=\"LINE\" X=\"10\" Y=\"250\" W=\"0\" H=\"40\" LargStylo=\"1\" FgColor=\"0\" />" +
+                "<Control Type=\"SHAPE\" X=\"0\" Y=\"220\" W=\"100\" H=\"50\" LargStylo=\"1\" FgColor=\"0\" BgColor=\"0\" /></Bloc>" +
                 "</Page></Edition>");
             ApiImprExt api = new ApiImprExt();
             api.Read(sLayout);
             Assert.False(api.Paysage);
             Assert.Equal(2, api.Pages.Count);
             Assert.Equal(new[] { 0, 500 }, api.Pages[0].Blocs.Select(b => b.MinHeight));
-            Assert.Equal(100, api.Pages[1].Blocs.Single().Controls.Single().Y);
+            // the moved block starts at 0 and keeps MaxHeight 0: its line and shape are left whole
+            Assert.Equal(new[] { "Text 0 100 280 260", "Line 10 50 0 40", "Shape 0 20 100 50" },
+                api.Pages[1].Blocs.Single().Controls.Select(c => c.Type + " " + c.X + " " + c.Y + " " + c.W + " " + c.H));
 
             // the shape overrunning its block keeps its top edge, with its sides down to the block's end
             Control[] shape = api.Pages[0].Blocs[0].Controls.ToArray();

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
+using Zalbebex.ImpExp.Concent;
+using Zalbebex.ImpExp.SDK;
 
 namespace Zalbebex.ImpExp.Tests
 {
@@ -45,6 +47,7 @@ namespace Zalbebex.ImpExp.Tests
         {
             string sFile = Path.Combine(_Dir, "contacts.xml");
             File.WriteAllText(sFile, File.ReadAllText(Dialogs.Data("contacts.xml")).Replace("</CONTACTS>",
+                "<TIERS><CODE KEY=\"true\">B003</CODE><TYPE KEY=\"true\">CLIENT</TYPE><NOM>Banque seule</NOM><RIB><DOMICILIATION>Crédit Sud</DOMICILIATION></RIB></TIERS>" +
                 "<MODEREGLEMENTS><CODE>CHQ30</CODE><LIBELLE>Chèque à 30 jours</LIBELLE><LIGNE><POUR>100</POUR><JOUR>0</JOUR><NJ>30</NJ><MODEP>CHQ</MODEP><MOISENTIER>1</MOISENTIER></LIGNE></MODEREGLEMENTS></CONTACTS>"));
             Assert.Empty(Run(0, "Exporter vers un fichier Microsoft Excel", sFile));
             string[] book = Workbook();
@@ -56,7 +59,9 @@ namespace Zalbebex.ImpExp.Tests
             Assert.Contains("cell\t5\t16\tMartin\t@\t\t8", book);
             Assert.Contains("cell\t6\t16\tDurand\t@\t\t8", book);
             Assert.Contains("cell\t7\t4\tMatériaux \"Sud\"\t@\t\t8", book);
-            Assert.DoesNotContain(book, l => l.StartsWith("cell\t8\t"));
+            Assert.Contains("cell\t8\t4\tBanque seule\t@\t\t8", book);
+            Assert.DoesNotContain(book, l => l.StartsWith("cell\t9\t"));
+            Assert.Contains("cell\t6\t6\tCrédit Sud\t@\t\t8", book);
             Assert.Contains("cell\t5\t6\tBanque du Centre\t@\t\t8", book);
             Assert.Contains("cell\t5\t12\tTrue\t@\t\t8", book);
             Assert.Contains("cell\t5\t2\tChèque à 30 jours\t@\t\t8", book);
@@ -77,9 +82,36 @@ namespace Zalbebex.ImpExp.Tests
             Assert.Contains("cell\t5\t2\t3\t# ##0,00\tFalse\t9.5", book);
             Assert.DoesNotContain(book, l => l.StartsWith("cell\t5\t1\t"));
 
+            string sSizes = Path.Combine(_Dir, "tailles.xml");
+            File.WriteAllText(sSizes, File.ReadAllText(Dialogs.Data("liste.xml")).Replace("<FONTSIZE>9.5</FONTSIZE>", "<FONTSIZE>12</FONTSIZE>"));
+            Assert.Empty(Run(1, "Microsoft Excel", sSizes));
+            Assert.Contains("cell\t3\t1\tCODE\t@\tTrue\t11.5", Workbook());
+            Assert.Contains("cell\t3\t2\tPrix\t@\tTrue\t14", Workbook());
+
             string sFile = Path.Combine(_Dir, "trop.xml");
             File.WriteAllText(sFile, File.ReadAllText(Dialogs.Data("liste.xml")).Replace("<COL>3</COL>", "<COL>3</COL><COL>x</COL>"));
             Assert.Equal(new[] { "L'export des données au format Excel a échoué !" }, Run(1, "Microsoft Excel", sFile));
+        }
+
+        [Fact]
+        public void OfficePlugInsStepAsideWithoutTheirInterop()
+        {
+            foreach (string sFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+                if (!Path.GetFileName(sFile).StartsWith("Microsoft.Office.Interop.")) File.Copy(sFile, Path.Combine(_Dir, Path.GetFileName(sFile)));
+            AppDomain domain = AppDomain.CreateDomain("SansOffice", null, new AppDomainSetup { ApplicationBase = _Dir });
+            try
+            {
+                domain.DoCallBack(ListTiers);
+                Assert.Equal(new[] { "Importer un fichier XML ZALBEBEX", "Exporter vers un fichier CSV" }, (string[])domain.GetData("Tiers"));
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        private static void ListTiers()
+        {
+            Concentrateur concent = new Concentrateur();
+            concent.EnumPlugIn(PlugInType.Tiers, AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData("Tiers", Enumerable.Range(0, concent.piCount).Select(concent.piName).ToArray());
         }
 
         [Fact]

@@ -48,11 +48,14 @@ namespace Zalbebex.ImpExp.Tests
         public void CsvExportWritesOneRowPerInterlocutor()
         {
             string sCsv = Path.Combine(Dialogs.NewFolder(), "tiers.csv");
+            string sFailed = Path.Combine(Path.GetDirectoryName(sCsv), "echec.csv");
             using (Window w = new Window())
             {
                 Dialogs dlg = w.Run(0, "Exporter vers un fichier CSV", Dialogs.Data("contacts.xml"), sCsv);
                 Assert.Equal(new[] { "L'export des données est terminé." }, dlg.Messages);
+                Assert.Equal(new[] { "L'export des données a échoué !" }, w.Run(0, "Exporter vers un fichier CSV", Dialogs.Data("absent.xml"), sFailed).Messages);
             }
+            Assert.False(File.Exists(sFailed));
             string[] lines = File.ReadAllLines(sCsv, Encoding.Default);
             Assert.Equal(4, lines.Length);
             Assert.StartsWith("\"Titre\",\"Prénom\",\"Nom\"", lines[0]);

@@ -79,14 +79,14 @@ namespace Zalbebex.ImpExp.Tests
         [Fact]
         public void TypedGettersConvertValuesAndRefuseElements()
         {
-            SaxReader sax = Load("<R><B>1</B><N>1.5</N><D>2001-02-03T04:05:06</D></R>");
+            SaxReader sax = Load("<R><B>1</B><N>123456789.12</N><D>2001-02-03T04:05:06</D></R>");
             sax.SelectNodeRoot("R");
             Assert.Equal("Le noeud ne correspond pas à une valeur !", Assert.Throws<Exception>(() => sax.GetNodeValueAsBool()).Message);
             sax.Read();
             Assert.True(sax.GetNodeValueAsBool());
             sax.MoveToNode("N");
             sax.Read();
-            Assert.Equal(1.5m, sax.GetNodeValueAsNumber());
+            Assert.Equal(123456789.12m, sax.GetNodeValueAsNumber());
             sax.MoveToNode("D");
             sax.Read();
             Assert.Equal(new DateTime(2001, 2, 3, 4, 5, 6), sax.GetNodeValueAsDate());

@@ -206,25 +206,26 @@ namespace Zalbebex.ImpExp.PlugIn.Export
         #region Méthodes privées
         /// <summary>
         /// Only prepares and shows the save dialog. The export itself runs in _ofd_FileOk while
-        /// ShowDialog is open, so cancelling the dialog writes nothing, and this method returns
-        /// true either way.
+        /// ShowDialog is open, so cancelling the dialog writes nothing. This method returns true
+        /// only when a file was chosen and the export went through.
         /// </summary>
         private bool ExporterToOutlook(string sXmlDataFile)
         {
             _xmlfile = sXmlDataFile;
+            _fileOuvert = false;
             _ofd.DefaultExt = "csv";
             _ofd.Filter = "Fichiers CSV(*.csv)|*.csv";
             _ofd.FileOk += new CancelEventHandler(_ofd_FileOk);
-            _ofd.ShowDialog(this._Concent);
-            return true;
+            return _ofd.ShowDialog(this._Concent) == DialogResult.OK && _fileOuvert;
         }
 
         private string _xmlfile;
+        private bool _fileOuvert;
         private SaveFileDialog _ofd = new SaveFileDialog();
         private void _ofd_FileOk(object sender, CancelEventArgs e)
         {
             string nodename = "";
-            bool fileOuvert = false, compteOuvert = false, interlocOuvert= false;
+            bool compteOuvert = false, interlocOuvert= false;
 
             // Opened before the try, so a path that cannot be opened throws out of the handler
             // instead of reaching the catch below. Encoding.Default is the system ANSI code page,
@@ -239,8 +240,8 @@ namespace Zalbebex.ImpExp.PlugIn.Export
                 // before DoExecute's finally block clears the field.
                 this._fmProgress.InfoProgress = "Chargement de Microsoft Outlook en cours...";
 
-                fileOuvert = true;
-                if (fileOuvert)
+                _fileOuvert = true;
+                if (_fileOuvert)
                 {
                     SaxReader reader = new SaxReader();
                     reader.Load(_xmlfile);
@@ -392,11 +393,13 @@ namespace Zalbebex.ImpExp.PlugIn.Export
             }
             catch (Exception)
             {
-                fileOuvert = false;
+                // The failure reaches ExporterToOutlook, and the partial file is removed.
+                _fileOuvert = false;
             }
             finally
             {
                 stream.Close();
+                if (!_fileOuvert) File.Delete(_ofd.FileName);
             }
         }
         #endregion
