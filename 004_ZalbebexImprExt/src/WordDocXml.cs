@@ -52,9 +52,9 @@ namespace Zalbebex.ImprExt
             // Word is only offered when the registry's current Word.Application progid ends in a
             // version of 11 or more, the first whose Word reads this XML format.
             // The key is only read, and Word is not offered when it has no CurVer.
-            if (Registry.ClassesRoot.OpenSubKey("Word.Application\\CurVer") != null)
+            RegistryKey HKClasse = Registry.ClassesRoot.OpenSubKey("Word.Application\\CurVer");
+            if (HKClasse != null)
             {
-                RegistryKey HKClasse = Registry.ClassesRoot.OpenSubKey("Word.Application").OpenSubKey("CurVer");
                 string Ligne = HKClasse.GetValue("").ToString();
                 // The value is read as "Word.Application.N"; for example "Word.Application.11"
                 // splits into three parts and passes with N = 11.

@@ -85,8 +85,9 @@ namespace Zalbebex.ImpExp.Tests
             string sSizes = Path.Combine(_Dir, "tailles.xml");
             File.WriteAllText(sSizes, File.ReadAllText(Dialogs.Data("liste.xml")).Replace("<FONTSIZE>9.5</FONTSIZE>", "<FONTSIZE>12</FONTSIZE>"));
             Assert.Empty(Run(1, "Microsoft Excel", sSizes));
-            Assert.Contains("cell\t3\t1\tCODE\t@\tTrue\t11.5", Workbook());
-            Assert.Contains("cell\t3\t2\tPrix\t@\tTrue\t14", Workbook());
+            book = Workbook();
+            Assert.Contains("cell\t3\t1\tCODE\t@\tTrue\t11.5", book);
+            Assert.Contains("cell\t3\t2\tPrix\t@\tTrue\t14", book);
 
             string sFile = Path.Combine(_Dir, "trop.xml");
             File.WriteAllText(sFile, File.ReadAllText(Dialogs.Data("liste.xml")).Replace("<COL>3</COL>", "<COL>3</COL><COL>x</COL>"));
