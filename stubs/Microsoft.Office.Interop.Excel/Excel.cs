@@ -1,10 +1,10 @@
 // Stand-in for Microsoft Excel, which does not exist on this machine: only the members that the
-// Excel plug-ins of part 006 call. Cells keep what is set on them (a range applies each setting to
-// every cell it covers). When Visible turns true, which is when Excel would be shown to the user,
-// the workbook is written to a text file, whose path is printed: ZALBEBEX_EXCEL_FILE, or
-// excel-stand-in.txt in the temp folder. Per sheet a line "sheet<TAB>name", then per non-empty
-// cell "cell<TAB>row<TAB>column<TAB>value<TAB>number format<TAB>bold<TAB>font size", then per
-// merged range "merge<TAB>first row<TAB>first column<TAB>last row<TAB>last column".
+// Excel plug-ins (Zalbebex.ImpExp.PlugIn.Excel) call. Cells keep what is set on them (a range
+// applies each setting to every cell it covers). When Visible turns true, which is when Excel would
+// be shown to the user, the workbook is written to a text file, whose path is printed:
+// ZALBEBEX_EXCEL_FILE, or excel-stand-in.txt in the temp folder. Per sheet a line "sheet<TAB>name",
+// then per non-empty cell "cell<TAB>row<TAB>column<TAB>value<TAB>number format<TAB>bold<TAB>font
+// size", then per merged range "merge<TAB>first row<TAB>first column<TAB>last row<TAB>last column".
 using System;
 using System.Collections.Generic;
 using System.IO;

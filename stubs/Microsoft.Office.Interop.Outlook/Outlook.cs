@@ -1,7 +1,7 @@
 // Stand-in for Microsoft Outlook, which does not exist on this machine: only the members that the
-// Outlook plug-ins of parts 001 and 007 call. The default contacts folder is kept in an XML file,
-// ZALBEBEX_OUTLOOK_CONTACTS, or outlook-contacts.xml in the temp folder, read when the namespace
-// opens and written again each time a contact is saved:
+// Outlook plug-ins (Zalbebex.ImpExp.PlugIn.Outlook2003 and .Outlook) call. The default contacts
+// folder is kept in an XML file, ZALBEBEX_OUTLOOK_CONTACTS, or outlook-contacts.xml in the temp
+// folder, read when the namespace opens and written again each time a contact is saved:
 //   <CONTACTS>
 //     <CONTACT EntryID="1" Categories="CLIENT" CompanyName="..." LastName="..." ...>
 //       <USERPROPERTY Name="CODETIERS">C001</USERPROPERTY>
