@@ -19,14 +19,14 @@ namespace Zalbebex.ImprExt
             pages = new List<Page>();
         }
 
-        public ApiImprExt(int number, IConcentrator concent)
-            : base(number, concent)
+        public ApiImprExt(int XmlVersion, IConcentrator Concentrateur)
+            : base(XmlVersion, Concentrateur)
         {
             pages = new List<Page>();
         }
 
-        public ApiImprExt(int i)
-            : base(i)
+        public ApiImprExt(int XmlVersion)
+            : base(XmlVersion)
         {
             pages = new List<Page>();
         }

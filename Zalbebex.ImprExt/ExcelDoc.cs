@@ -24,13 +24,13 @@ namespace Zalbebex.ImprExt
         {
         }
 
-        public ExcelDoc(int number, IConcentrator concent)
-            : base(number, concent)
+        public ExcelDoc(int XmlVersion, IConcentrator Concentrateur)
+            : base(XmlVersion, Concentrateur)
         {
         }
 
-        public ExcelDoc(int i)
-            : base(i)
+        public ExcelDoc(int XmlVersion)
+            : base(XmlVersion)
         {
         }
 

@@ -19,13 +19,13 @@ namespace Zalbebex.ImprExt
         {
         }
 
-        public WordDocXml(int number, IConcentrator concent)
-            : base(number, concent)
+        public WordDocXml(int XmlVersion, IConcentrator Concentrateur)
+            : base(XmlVersion, Concentrateur)
         {
         }
 
-        public WordDocXml(int i)
-            : base(i)
+        public WordDocXml(int XmlVersion)
+            : base(XmlVersion)
         {
         }
 

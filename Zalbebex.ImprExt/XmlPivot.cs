@@ -14,13 +14,13 @@ namespace Zalbebex.ImprExt
         {
         }
 
-        public XmlPivot(int number, IConcentrator concent)
-            : base(number, concent)
+        public XmlPivot(int XmlVersion, IConcentrator Concentrateur)
+            : base(XmlVersion, Concentrateur)
         {
         }
 
-        public XmlPivot(int i)
-            : base(i)
+        public XmlPivot(int XmlVersion)
+            : base(XmlVersion)
         {
         }
 
