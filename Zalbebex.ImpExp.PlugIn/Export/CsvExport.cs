@@ -168,7 +168,7 @@ namespace Zalbebex.ImpExp.PlugIn.Export
                 if (xmlfile.Trim().Length <= 0)
                     throw new pluginException("Aucun fichier à traiter n'a été envoyé au plug-in !");
 
-                bRetour = ExporterToOutlook(xmlfile);
+                bRetour = ExporterToCsv(xmlfile);
                 _fmProgress.StopProgress();
                 if (bRetour == false)
                 {
@@ -205,32 +205,32 @@ namespace Zalbebex.ImpExp.PlugIn.Export
 
         #region Méthodes privées
         /// <summary>
-        /// Only prepares and shows the save dialog. The export itself runs in _ofd_FileOk while
+        /// Only prepares and shows the save dialog. The export itself runs in _sfd_FileOk while
         /// ShowDialog is open, so cancelling the dialog writes nothing. This method returns true
         /// only when a file was chosen and the export went through.
         /// </summary>
-        private bool ExporterToOutlook(string sXmlDataFile)
+        private bool ExporterToCsv(string sXmlDataFile)
         {
             _xmlfile = sXmlDataFile;
             _fileOuvert = false;
-            _ofd.DefaultExt = "csv";
-            _ofd.Filter = "Fichiers CSV(*.csv)|*.csv";
-            _ofd.FileOk += new CancelEventHandler(_ofd_FileOk);
-            return _ofd.ShowDialog(this._Concent) == DialogResult.OK && _fileOuvert;
+            _sfd.DefaultExt = "csv";
+            _sfd.Filter = "Fichiers CSV(*.csv)|*.csv";
+            _sfd.FileOk += new CancelEventHandler(_sfd_FileOk);
+            return _sfd.ShowDialog(this._Concent) == DialogResult.OK && _fileOuvert;
         }
 
         private string _xmlfile;
         private bool _fileOuvert;
-        private SaveFileDialog _ofd = new SaveFileDialog();
-        private void _ofd_FileOk(object sender, CancelEventArgs e)
+        private SaveFileDialog _sfd = new SaveFileDialog();
+        private void _sfd_FileOk(object sender, CancelEventArgs e)
         {
             string nodename = "";
-            bool compteOuvert = false, interlocOuvert= false;
+            bool adresseOuverte = false, interlocOuvert= false;
 
             // Opened before the try, so a path that cannot be opened throws out of the handler
             // instead of reaching the catch below. Encoding.Default is the system ANSI code page,
             // and false overwrites any existing file.
-            StreamWriter stream = new StreamWriter(_ofd.FileName,false,Encoding.Default);
+            StreamWriter stream = new StreamWriter(_sfd.FileName,false,Encoding.Default);
             // The header has 14 columns, and each row built below must keep the same order.
             stream.WriteLine("\"Titre\",\"Prénom\",\"Nom\",\"Rue (bureau)\",\"Rue (bureau) 2\",\"Rue (bureau) 3\",\"Ville (bureau)\",\"Code postal (bureau)\",\"Pays (bureau)\",\"Télécopie (bureau)\",\"Téléphone (bureau)\",\"Tél. mobile\",\"Adresse de messagerie\",\"Société\"");
             XMLDataTiers infoTiers = new XMLDataTiers();
@@ -251,30 +251,30 @@ namespace Zalbebex.ImpExp.PlugIn.Export
                     reader.SelectNodeRoot("CONTACTS");
                     while (reader.MoveToNode("TIERS"))
                     {
-                        SaxReader reader1 = reader.GetSubTree();
+                        SaxReader subReader = reader.GetSubTree();
                         // Resets company and contact fields for each TIERS, so one company's
                         // values do not leak into the next company's rows.
                         infoTiers.Clear();
-                        while (reader1.Read())
+                        while (subReader.Read())
                         {
-                            if (reader1.IsStartNode())
+                            if (subReader.IsStartNode())
                             {
                                 // nodename keeps the last start or end tag seen, and the text
                                 // values below are matched against it.
-                                nodename = reader1.Name();
+                                nodename = subReader.Name();
                                 if (nodename == "ADRESSE")
-                                    compteOuvert = true;
+                                    adresseOuverte = true;
                                 if (nodename=="INTERLOCUTEUR")
                                 {
                                     interlocOuvert = true;
                                     infoTiers.ClearInterloc();
                                 }
                             }
-                            else if (reader1.IsEndNode())
+                            else if (subReader.IsEndNode())
                             {
-                                nodename = reader1.Name();
+                                nodename = subReader.Name();
                                 if (nodename == "ADRESSE")
-                                    compteOuvert = false;
+                                    adresseOuverte = false;
                                 if (nodename == "INTERLOCUTEUR")
                                 {
                                     // One CSV row is written each time an INTERLOCUTEUR closes. A
@@ -307,84 +307,84 @@ namespace Zalbebex.ImpExp.PlugIn.Export
                                     stream.WriteLine(ligne);
                                 }
                             }
-                            else if (reader1.IsValue())
+                            else if (subReader.IsValue())
                             {
                                 // Branches are tested in order, and only the first match takes the
                                 // value. CIVILITE and NOM appear both here and in the contact
                                 // branches, so reordering this chain changes which field they
                                 // fill.
-                                if (nodename == "CODE" && !compteOuvert)
+                                if (nodename == "CODE" && !adresseOuverte)
                                 {
-                                    infoTiers.Code = reader1.GetNodeValueAsString();
+                                    infoTiers.Code = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "TYPE" && !compteOuvert )
+                                else if (nodename == "TYPE" && !adresseOuverte )
                                 {
-                                    infoTiers.Type = reader1.GetNodeValueAsString();
+                                    infoTiers.Type = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "CIVILITE" && !compteOuvert)
+                                else if (nodename == "CIVILITE" && !adresseOuverte)
                                 {
-                                    infoTiers.Civilite = reader1.GetNodeValueAsString();
+                                    infoTiers.Civilite = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "NOM" && !compteOuvert)
+                                else if (nodename == "NOM" && !adresseOuverte)
                                 {
-                                    infoTiers.Nom = reader1.GetNodeValueAsString();
+                                    infoTiers.Nom = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "SITEWEB" && !compteOuvert)
+                                else if (nodename == "SITEWEB" && !adresseOuverte)
                                 {
-                                    infoTiers.Web = reader1.GetNodeValueAsString();
+                                    infoTiers.Web = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "NOTE" && !compteOuvert)
+                                else if (nodename == "NOTE" && !adresseOuverte)
                                 {
-                                    infoTiers.Note = reader1.GetNodeValueAsString();
+                                    infoTiers.Note = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "ADR1" && compteOuvert != false)
+                                else if (nodename == "ADR1" && adresseOuverte != false)
                                 {
-                                    infoTiers.Adr1 = reader1.GetNodeValueAsString();
+                                    infoTiers.Adr1 = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "ADR2" && compteOuvert != false)
+                                else if (nodename == "ADR2" && adresseOuverte != false)
                                 {
-                                    infoTiers.Adr2 = reader1.GetNodeValueAsString();
+                                    infoTiers.Adr2 = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "CODEPOSTAL" && compteOuvert != false)
+                                else if (nodename == "CODEPOSTAL" && adresseOuverte != false)
                                 {
-                                    infoTiers.CP = reader1.GetNodeValueAsString();
+                                    infoTiers.CP = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "VILLE" && compteOuvert != false)
+                                else if (nodename == "VILLE" && adresseOuverte != false)
                                 {
-                                    infoTiers.Ville = reader1.GetNodeValueAsString();
+                                    infoTiers.Ville = subReader.GetNodeValueAsString();
                                 }
-                                else if (nodename == "PAYS" && compteOuvert != false)
+                                else if (nodename == "PAYS" && adresseOuverte != false)
                                 {
-                                    infoTiers.Pays = reader1.GetNodeValueAsString();
+                                    infoTiers.Pays = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "CIVILITE" && interlocOuvert != false)
                                 {
-                                    infoTiers.CiviliteInterloc = reader1.GetNodeValueAsString();
+                                    infoTiers.CiviliteInterloc = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "PRENOM" && interlocOuvert != false)
                                 {
-                                    infoTiers.PrenomInterloc = reader1.GetNodeValueAsString();
+                                    infoTiers.PrenomInterloc = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "NOM" && interlocOuvert != false)
                                 {
-                                    infoTiers.NomInterloc = reader1.GetNodeValueAsString();
+                                    infoTiers.NomInterloc = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "TELEPHONE" && interlocOuvert != false)
                                 {
-                                    infoTiers.Tel = reader1.GetNodeValueAsString();
+                                    infoTiers.Tel = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "FAX" && interlocOuvert != false)
                                 {
-                                    infoTiers.Fax = reader1.GetNodeValueAsString();
+                                    infoTiers.Fax = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "PORTABLE" && interlocOuvert != false)
                                 {
-                                    infoTiers.Portable = reader1.GetNodeValueAsString();
+                                    infoTiers.Portable = subReader.GetNodeValueAsString();
                                 }
                                 else if (nodename == "EMAIL")
                                 {
                                     if (interlocOuvert)
-                                        infoTiers.Email = reader1.GetNodeValueAsString();
+                                        infoTiers.Email = subReader.GetNodeValueAsString();
                                 }
                             }
                         }
@@ -393,13 +393,13 @@ namespace Zalbebex.ImpExp.PlugIn.Export
             }
             catch (Exception)
             {
-                // The failure reaches ExporterToOutlook, and the partial file is removed.
+                // The failure reaches ExporterToCsv, and the partial file is removed.
                 _fileOuvert = false;
             }
             finally
             {
                 stream.Close();
-                if (!_fileOuvert) File.Delete(_ofd.FileName);
+                if (!_fileOuvert) File.Delete(_sfd.FileName);
             }
         }
         #endregion
