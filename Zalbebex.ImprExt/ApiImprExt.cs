@@ -180,47 +180,44 @@ namespace Zalbebex.ImprExt
                     pg.Blocs = blocs;
                 }
                 int id;
-                bool b_Bloc_rt = false;
                 List<Bloc> blocTemp = new List<Bloc>();
                 int i = 0;
-                Page pageTemp = null;
+                Page pageCourante = null;
 
                 for (i = 0; i < pages.Count; i++)
                 {
-                    pageTemp = pages[i];
+                    pageCourante = pages[i];
                     id = 0;
                     int minBlocTemp = 0;
-                    b_Bloc_rt = false;
 
                     // Blocks are expected in rising MinHeight order. The first block whose
                     // MinHeight is not above the current one marks a restart, and that block and
                     // every block after it go to a new page. The previous block's MaxHeight
                     // becomes the next block's MinHeight, so each block's bottom is where the next
                     // one starts.
-                    for (int j = 1; j < pageTemp.Blocs.Count; j++)
+                    for (int j = 1; j < pageCourante.Blocs.Count; j++)
                     {
                         // Empty blocks were already dropped above, so this count is at least 1
                         // here.
-                        if (pageTemp.Blocs[j].Controls.Count > 0)
+                        if (pageCourante.Blocs[j].Controls.Count > 0)
                         {
-                            if (pageTemp.Blocs[j].MinHeight > pageTemp.Blocs[id].MinHeight)
+                            if (pageCourante.Blocs[j].MinHeight > pageCourante.Blocs[id].MinHeight)
                             {
-                                pageTemp.Blocs[id].MaxHeight = pageTemp.Blocs[j].MinHeight;
+                                pageCourante.Blocs[id].MaxHeight = pageCourante.Blocs[j].MinHeight;
                                 id = j;
-                                b_Bloc_rt = false;
                             }
                             else
                             {
-                                for (int k = j; k < pageTemp.Blocs.Count; k++)
-                                    blocTemp.Add(pageTemp.Blocs[k]);
+                                for (int k = j; k < pageCourante.Blocs.Count; k++)
+                                    blocTemp.Add(pageCourante.Blocs[k]);
                                 break;
                             }
                         }
                     }
-                    Page pagetmp = null;
+                    Page nouvellePage = null;
                     if (blocTemp.Count > 0)
                     {
-                        pagetmp = new Page();
+                        nouvellePage = new Page();
                         int decal = 0;
 
                         // Moved blocks and their controls are shifted so the first moved block
@@ -236,13 +233,13 @@ namespace Zalbebex.ImprExt
                             bloc.MinHeight -= decal;
                             bloc.MaxHeight -= decal;
 
-                            pagetmp.Blocs.Add(bloc);
-                            pageTemp.Blocs.Remove(bloc);
+                            nouvellePage.Blocs.Add(bloc);
+                            pageCourante.Blocs.Remove(bloc);
                         }
                         // The new page is inserted right after the current one. The outer loop
                         // reaches it next, so a second restart inside the moved blocks splits
                         // again into a further page.
-                        pages.Insert(i + 1, pagetmp);
+                        pages.Insert(i + 1, nouvellePage);
                     }
                     // blocTemp is shared across pages, so it must be emptied before the next page
                     // is scanned.
