@@ -432,8 +432,8 @@ namespace Zalbebex.ImprExt
             }
             catch
             {
-                string fileoutpout = "";
-                SetXmlFileToProcess(ref fileoutpout);
+                string fileOutput = "";
+                SetXmlFileToProcess(ref fileOutput);
             }
         }
         #endregion

@@ -58,8 +58,8 @@ namespace Zalbebex.ImprExt
                 string Ligne = HKClasse.GetValue("").ToString();
                 // The value is read as "Word.Application.N"; for example "Word.Application.11"
                 // splits into three parts and passes with N = 11.
-                string[] verision = Ligne.Split('.');
-                if (verision[0].Equals("Word") && verision[1].Equals("Application") && Convert.ToInt32(verision[2]) >= 11)
+                string[] version = Ligne.Split('.');
+                if (version[0].Equals("Word") && version[1].Equals("Application") && Convert.ToInt32(version[2]) >= 11)
                 {
                     canused = true;
                 }
@@ -180,7 +180,7 @@ namespace Zalbebex.ImprExt
                     {
                         // In landscape the row height is fixed at 260 twips; otherwise it follows
                         // the column width, giving square cells, e.g. Largeur 45 gives 880.
-                        writer.AddAttribute("w:val", (260).ToString());
+                        writer.AddAttribute("w:val", C_HAUTEUR_LIG.ToString());
                     }
                     else
                     {
@@ -258,8 +258,7 @@ namespace Zalbebex.ImprExt
                                 // borders.
                                 for (int k = 0; k < Pa.GetCell(i, j).Shapes.Count; k++)
                                 {
-                                    int G_ssPosition = Pa.GetCell(i, j).Shapes[k].ssPosition;
-                                    switch (G_ssPosition)
+                                    switch (Pa.GetCell(i, j).Shapes[k].ssPosition)
                                     {
                                         case 2:
                                             // gauche
@@ -482,8 +481,8 @@ namespace Zalbebex.ImprExt
             }
             catch
             {
-                string fileoutpout = "";
-                SetXmlFileToProcess(ref fileoutpout);
+                string fileOutput = "";
+                SetXmlFileToProcess(ref fileOutput);
             }
         }
     }
