@@ -72,7 +72,7 @@ namespace Zalbebex.ImpExp.PlugIn
                 _fmProgress.StopProgress();
 
                 if (!bRet)
-                    MessageBox.Show((IWin32Window)_Concent,
+                    MessageBox.Show(_Concent,
                               "L'export des données au format Excel a échoué !",
                               "Export vers Excel",
                               MessageBoxButtons.OK,

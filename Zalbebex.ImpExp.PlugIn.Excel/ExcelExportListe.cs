@@ -57,7 +57,6 @@ namespace Zalbebex.ImpExp.PlugIn {
                 //- récupère le nom du fichier XML à transformer
                 sXmlDataFile = GetXmlFileToProcess();
 
-                _fmProgress.InfoProgress = _fmProgress.InfoProgress;
                 _fmProgress.DoStep();
 
                 // An empty or whitespace-only file name stops the export before Excel is started.
@@ -108,7 +107,7 @@ namespace Zalbebex.ImpExp.PlugIn {
                 // Resolving the interop type is used as the availability test; a failure is
                 // reported as "not usable" instead of an error. The type is named in a lambda,
                 // compiled only when it is called, so a missing assembly fails inside this try.
-                Assembly aExcel = Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
+                Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
             }
             catch (Exception) {
                 bReturn = false;
@@ -188,9 +187,6 @@ namespace Zalbebex.ImpExp.PlugIn {
             ArrayList lstColonnes = new ArrayList();
             Dictionary<int, string> LigneDatas = new Dictionary<int, string>();
 
-            NumberFormatInfo oNumberFormatInfo = new NumberFormatInfo();
-            oNumberFormatInfo.NumberDecimalSeparator = ".";
-
             try {
                 _fmProgress.InfoProgress = "Chargement des données à envoyer en cours...";
 
@@ -256,7 +252,7 @@ namespace Zalbebex.ImpExp.PlugIn {
                                     Col.Title = Sax.GetNodeValueAsString();
                                 }
                                 else if (Mark == "FIELDNAME") {
-                                    Col.FieldName = (string)Sax.GetNodeValueAsString();
+                                    Col.FieldName = Sax.GetNodeValueAsString();
                                     // The field name stands in for the title only when TITLE came
                                     // earlier in the COLUMN and was empty, or did not come at all.
                                     // A TITLE arriving after FIELDNAME overwrites it.
