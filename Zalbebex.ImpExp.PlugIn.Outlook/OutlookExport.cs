@@ -116,7 +116,7 @@ namespace Zalbebex.ImpExp.PlugIn
             try
             {
                 // on cherche l'entrée de son objet
-                Assembly OutlookObj = Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
+                Assembly.GetAssembly(new Func<Type>(() => typeof(ApplicationClass))());
             }
             catch (System.Exception)
             {

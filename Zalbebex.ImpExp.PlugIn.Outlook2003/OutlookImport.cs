@@ -113,8 +113,7 @@ namespace Zalbebex.ImpExp.PlugIn
 
 		public void ClearLig()
 		{
-			Jour		= 0
-			;
+			Jour		= 0;
 			Pour		= 0;
 			NJ			= 0;
 			ModeP		= "";
@@ -226,15 +225,14 @@ namespace Zalbebex.ImpExp.PlugIn
 
 		public override bool CanUsed()
 		{
-			bool Result = false;
+			bool Result = true;
 
-			Result = true;
 			try
 			{
 				// The plug-in counts as usable only if the Outlook interop assembly can be
 				// resolved. The type is named in a lambda, compiled only when it is called, so a
 				// missing assembly fails inside this try rather than when CanUsed is compiled.
-				Assembly myAssembly = Assembly.GetAssembly(new Func<Type>(() => typeof(Microsoft.Office.Interop.Outlook.ApplicationClass))());
+				Assembly.GetAssembly(new Func<Type>(() => typeof(Microsoft.Office.Interop.Outlook.ApplicationClass))());
 			}
 			catch (Exception )
 			{
