@@ -11,7 +11,7 @@ namespace Zalbebex.ImpExp.SDK
         /// <summary>
         /// Used until InfoProgress is given a non-blank text, and again when it is set to blank.
         /// </summary>
-        private const string C_STR_DEFAULT_INFOPREGRESS = "Patentier, traitement en cours...";
+        private const string C_STR_DEFAULT_INFOPROGRESS = "Patentier, traitement en cours...";
 
         //contient la form progress
         private ProgressGUI _fmProgress;  
@@ -22,7 +22,7 @@ namespace Zalbebex.ImpExp.SDK
 
         #region SetPropriété
 
-        private string _InfoProgress = C_STR_DEFAULT_INFOPREGRESS;
+        private string _InfoProgress = C_STR_DEFAULT_INFOPROGRESS;
 
         public ThreadedProgress()
         {
@@ -85,7 +85,7 @@ namespace Zalbebex.ImpExp.SDK
                 }
                 else
                 {
-                    _InfoProgress = C_STR_DEFAULT_INFOPREGRESS;
+                    _InfoProgress = C_STR_DEFAULT_INFOPROGRESS;
                 }
             }
         }

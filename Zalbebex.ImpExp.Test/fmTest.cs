@@ -397,7 +397,7 @@ namespace Zalbebex.ImpExp.Test
 
 			this.piTypeName.Text = pltype.ToString();
 
-			this._Concent.EnumPlugIn((PlugInType)this.nTypePlugIn.Value, System.IO.Path.GetDirectoryName(Application.ExecutablePath));
+			this._Concent.EnumPlugIn(pltype, System.IO.Path.GetDirectoryName(Application.ExecutablePath));
 
 			lstPlugIn.Items.Clear();
 
